@@ -13,7 +13,7 @@ namespace Microsoft.DirectX.Direct3D
 {
     public enum SwapEffect { Discard = 1 }
     public enum DepthFormat { D16 = 80 }
-    public enum MultiSampleType { None = 0, FourSamples = 4 }
+    public enum MultiSampleType { FourSamples = 4 }
     public enum DeviceType { Hardware = 1 }
     [Flags] public enum CreateFlags { SoftwareVertexProcessing = 0x20 }
     public enum Blend { SourceAlpha = 5, InvSourceAlpha = 6 }
