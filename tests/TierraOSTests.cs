@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using Tierra;
 using Xunit;
 
@@ -30,7 +32,7 @@ namespace Tierra.Tests
         }
 
         [Fact]
-        public void MalAndDivideRaiseTheFlagOnBadRequests()
+        public void MalAndDivideRaiseTheFlagOnBadRequestsAndHandTheSpaceToTheChild()
         {
             var os = new TierraOS();
             var cpu = new Cpu(99, 27) { head = 0, length = 80, cx = 9 };
@@ -41,13 +43,31 @@ namespace Tierra.Tests
             Assert.True(cpu.flag);
 
             cpu.flag = false;
-            cpu.cx = 80;
+            cpu.cx = 40;
             os.mal(cpu);
             Assert.False(cpu.flag);
             Assert.Equal(80, cpu.newHead);
             Assert.Equal(80, cpu.ax);
             os.mal(cpu);
             Assert.True(cpu.flag);
+
+            cpu.ax = 90;
+            os.divide(cpu);
+            var newCpuAry = (List<Cpu>)typeof(TierraOS).GetField("newCpuAry", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(os);
+            Assert.Equal(80, newCpuAry[1].head);
+            Assert.Equal(40, newCpuAry[1].length);
+        }
+
+        [Fact]
+        public void OwnerlessCodeDoesNotCountTowardTheReaperRate()
+        {
+            var os = new TierraOS();
+            var writer = new Cpu(99, 0);
+            for (writer.ax = 100; writer.ax < 30000; writer.ax++)
+                os.mov_abi(writer);
+            os.mainExe();
+            os.mainExe();
+            Assert.Equal(1, os.getCpuNum());
         }
 
         [Fact]

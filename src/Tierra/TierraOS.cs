@@ -122,11 +122,11 @@ namespace Tierra
         {
             //soup配列参照しセルが占める割合を算出
             int count = 0;
-            // Counts every slot that is not -1, so allocated-but-unwritten -2 slots also count
-            // toward occupancy.
-            foreach (int i in soup)
+            // Counts every slot that a Cpu owns, so allocated-but-unwritten -2 slots also count
+            // toward occupancy. Code that no Cpu owns is free space for mal and does not count.
+            foreach (int i in authSoup)
             {
-                if (i != -1)
+                if (i != 0)
                     count++;
             }
             double rate = (double)count / SOUP_SIZE;
@@ -134,8 +134,8 @@ namespace Tierra
             //整理対象のCPUを参照しセルを消去する
             if (rate > REAPER_RATE)
             {
-                // Throws if the queue is empty. Occupancy above 80% implies live cells, as long as
-                // every cell written into the soup still has a Cpu.
+                // Occupancy above 80% implies live cells, since every owned slot belongs to a Cpu
+                // in the queue.
                 Cpu reaperCpu = reaperQueue.First.Value;
                 reaperQueue.RemoveFirst();
                 cpuGroup.Remove(reaperCpu);
@@ -379,7 +379,7 @@ namespace Tierra
             int len = cpu.length * 5;
 
             if (regSoupAdr(cpu.head - adr) < len ||
-                regSoupAdr(adr - cpu.head + cpu.length) < len)
+                regSoupAdr(adr - cpu.head) < len + cpu.length)
                 return true;
 
             return false;
@@ -743,8 +743,7 @@ namespace Tierra
             }
 
             cpu.ax = cpu.newHead;
-            // The child's size comes from cx, but divide creates the child with the parent's
-            // length rather than newLength.
+            // The child's size comes from cx. divide creates the child at newHead with newLength.
             cpu.newLength = cpu.cx;
 
             //領域を確保する(実行権管理用配列に実行権をインストール)
@@ -776,7 +775,7 @@ namespace Tierra
             }
 
             //子孫の記録情報をもとにCPU複製
-            makeCell(cpu.ax, cpu.length, cpu.recordIndex);
+            makeCell(cpu.newHead, cpu.newLength, cpu.recordIndex);
 
             cpu.newHead = -1;//変数は初期化して次に備える
             cpu.divideCount++;
@@ -962,6 +961,7 @@ namespace Tierra
                             g.DrawLine(Pens.DarkRed,
                                 (xEd + 1) * (cellw + cellspace), (yEd + 1) * (cellh + 1) - 1,
                                 (xEd + 1) * (cellw + cellspace), (yEd + 2) * (cellh + 1) - 2);
+                            b.Dispose();
 
                         }
                     }
