@@ -53,15 +53,15 @@ namespace Tierra
             }
 
             //種プログラムの生成
-            int[] progamAry = new int[] {1,1,1,1,4,2,3,3,24,28,0,0,0,0,7,25,29,0,0,0,1,8,6,1,1,0,1,30,22,0,0,1,1,31,20,0,0,1,0,5,1,1,0,0,12,13,14,1,0,1,0,26,11,5,20,0,1,0,0,8,9,20,0,1,0,1,5,1,0,1,1,18,17,16,23,1,1,1,0,5};
+            int[] programAry = new int[] {1,1,1,1,4,2,3,3,24,28,0,0,0,0,7,25,29,0,0,0,1,8,6,1,1,0,1,30,22,0,0,1,1,31,20,0,0,1,0,5,1,1,0,0,12,13,14,1,0,1,0,26,11,5,20,0,1,0,0,8,9,20,0,1,0,1,5,1,0,1,1,18,17,16,23,1,1,1,0,5};
             int idx = 0;
-            for (int i = 0; i < progamAry.Length; i++)
+            for (int i = 0; i < programAry.Length; i++)
             {
-                soup[regSoupAdr(idx + i)] = progamAry[i];
+                soup[regSoupAdr(idx + i)] = programAry[i];
             }
             // The seed is placed at address 0 and registered directly, so it skips the two-divide
             // rule that applies to children in divide.
-            makeCell(idx, progamAry.Length, 0);
+            makeCell(idx, programAry.Length, 0);
             Cpu cpu = newCpuAry[0];
             cpu.recordIndex = CellRecord.registCell(cpu, soup);
             cpu.isRecord = true;
@@ -714,7 +714,7 @@ namespace Tierra
                 cpu.flag = true;
                 return;
             }
-            int tmp;
+            int newIdx;
             int newIdxPlus = findEmptyAdr(cpu.ip, cpu.cx, 1, soup);
             int newIdxMinus = findEmptyAdr(cpu.ip, cpu.cx, -1, soup);
             if (newIdxPlus == -1)
@@ -725,16 +725,16 @@ namespace Tierra
             //近い方を採用する
             if (regSoupAdr(newIdxPlus - cpu.ip) > regSoupAdr(cpu.ip - newIdxMinus))
             {
-                tmp = newIdxMinus;
+                newIdx = newIdxMinus;
             }
             else
             {
-                tmp = newIdxPlus;
+                newIdx = newIdxPlus;
             }
 
-            if (canSightLength(cpu, tmp))
+            if (canSightLength(cpu, newIdx))
             {
-                cpu.newHead = tmp;
+                cpu.newHead = newIdx;
             }
             else
             {
@@ -788,7 +788,7 @@ namespace Tierra
             }
         }
 
-        #region AbstructCommand
+        #region AbstractCommand
         int[] getArrayRange(int[] ary,int st, int num)
         {
             int[] tmpAry = new int[num];
@@ -833,7 +833,7 @@ namespace Tierra
             {
                 // The search starts at adr itself, so slots before the template, including the
                 // calling opcode, are checked first.
-                if (isTmplateComplement(adr, soup, tmpl))
+                if (isTemplateComplement(adr, soup, tmpl))
                 {
                     // The returned index is the last slot of the matched complement, not its
                     // first.
@@ -870,7 +870,7 @@ namespace Tierra
             return -1;
         }
 
-        bool isTmplateComplement(int adr, int[] soup, int[] tmpl)
+        bool isTemplateComplement(int adr, int[] soup, int[] tmpl)
         {
             for (int i = 0; i < tmpl.Length; i++)
             {
