@@ -169,7 +169,7 @@ namespace Tierra
                 // 0..31; for example, 20 with bit 2 flipped gives 16.
                 if (code < 0 || code > 31)
                     return;
-                int shift = (int)Math.Pow(2.0, (double)random.Next(5));
+                int shift = (int)Math.Pow(2.0, random.Next(5));
                 code = code ^ shift;
                 soup[adr] = code;
             }
@@ -185,7 +185,7 @@ namespace Tierra
             if (random.NextDouble() < COPY_MUTATE_RATE)
             {
                 int adr = random.Next(SOUP_SIZE);
-                int shift = (int)Math.Pow(2.0, (double)random.Next(5));
+                int shift = (int)Math.Pow(2.0, random.Next(5));
                 code = code ^ shift;
             }
         }

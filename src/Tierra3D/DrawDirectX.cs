@@ -215,7 +215,7 @@ namespace Tierra3D
             // With a 45° field of view and depth clipped to 1–100, cubes at z = 0 sit at depth 5
             // from the default camera.
             device.Transform.Projection = Matrix.PerspectiveFovLH((float)Math.PI / 4,
-                (float)width / (float)height, 1, 100);
+                (float)width / height, 1, 100);
 
             // ライトを設定
             SetupLights();
